@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class Splash : MonoBehaviour {
+
+	[SerializeField]float _loadInterval;
+
+	void Start()
+	{
+		// Restores normal time in case an earlier scene left the game paused.
+		Time.timeScale = 1.0f;
+	}
+	public void loadMainMenu()
+	{
+	}
+
+	public void loadAdd()
+	{
+	}
+}
