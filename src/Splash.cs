@@ -8,12 +8,15 @@ public class Splash : MonoBehaviour {
 	{
 		// Restores normal time in case an earlier scene left the game paused.
 		Time.timeScale = 1.0f;
+		Invoke("loadMainMenu", _loadInterval);
 	}
 	public void loadMainMenu()
 	{
+		Application.LoadLevel("Main Menu");
 	}
 
 	public void loadAdd()
 	{
+		AdsManager.Instance.ShowInterstitial();
 	}
 }

@@ -1,0 +1,5 @@
+// Stand-in for DOTween (DG.Tweening): MainMenuManager names the namespace and uses none of its members.
+namespace DG.Tweening
+{
+	class Namespace { }
+}
