@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -17,5 +18,16 @@ public class Session
 		return this;
 	}
 
+	/// <summary>Loads a scene as Application.LoadLevel does and lets it start.</summary>
+	public Session Open(string scene)
+	{
+		Engine.LoadScene(scene);
+		return Run("wait 0.1");
+	}
+
 	public string Log => Output.ToString();
+	public GameObject Find(string name) => Host.Find(name);
+	public T Get<T>(string name) => Find(name).GetComponent<T>();
+	public string Text(string name) => Get<UnityEngine.UI.Text>(name).text;
+	public bool Active(string name) => Find(name).activeSelf;
 }
