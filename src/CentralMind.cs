@@ -42,13 +42,12 @@ public class CentralMind : MonoBehaviour {
 		if(!_centralMindAlertStatus)
 		{
 			_localAudioSource.PlayOneShot(_enemySighted);
-			// Enemy.localAlert calls back here, but the flag is still false then; the loop guard
-			// inside each enemy keeps this from repeating.
+			// Set before the loop, since Enemy.localAlert calls back here.
+			_centralMindAlertStatus = true;
 			for(int _localIndex = 0; _localIndex < _localAvailableEnemies.Count; _localIndex++)
 			{
 				_localAvailableEnemies.ElementAt(_localIndex).Value.localAlert();
 			}
-			_centralMindAlertStatus = true;
 		}
 	}
 

@@ -26,6 +26,8 @@ public class PlayerHealth : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
+        // Static, so a death in an earlier scene is cleared here.
+        _playerDeath = false;
         // Max health and damage per hit come from PlayerPrefs, defaulting to 500 and 5, which is
         // 100 hits.
         _playerMaxHealth = PlayerPrefs.GetFloat("Player Health", 500f);
@@ -56,6 +58,7 @@ public class PlayerHealth : MonoBehaviour {
             _healthBar.localScale = new Vector3(_localPlayerCurrentHealth/_playerMaxHealth, 1, 1);
         } else {
             _healthBar.localScale = new Vector3(0, 1, 1);
+            _playerDeath = true;
             // Hits at or below zero health keep calling this, but the flag lets the loss go out
             // only once.
             globalBroadCastMessage();
