@@ -183,7 +183,7 @@ public static partial class Scenes
 
 	static CharacterAudioManager.AudioClipList Effect(string name) => new CharacterAudioManager.AudioClipList { _name = name, _clip = Art<AudioClip>(name) };
 
-	/// <summary>Level n: ground, a metal wall behind the player, a metal crate, a hurdle, effects, and the enemies under
+	/// <summary>Level n: ground, a metal wall and a hurdle behind the player, a metal crate, effects, and the enemies under
 	/// their Central Mind, tougher with each level.</summary>
 	static GameObject Level(int n)
 	{
@@ -191,7 +191,7 @@ public static partial class Scenes
 		Box(Child("Ground", level, Vector3.zero), new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200));
 		Box(Child("MetalWall", level, new Vector3(0, 1.5f, -8), "Metal"), Vector3.zero, new Vector3(12, 3, 0.5f));
 		Box(Child("Crate", level, new Vector3(3, 0.8f, 8), "Metal"), Vector3.zero, new Vector3(1.6f, 1.6f, 1));
-		Box(Child("Hurdle", level, new Vector3(0, 0.4f, 4), "Hurdle"), Vector3.zero, new Vector3(2, 0.8f, 0.3f));
+		Box(Child("Hurdle", level, new Vector3(0, 0.4f, -4), "Hurdle"), Vector3.zero, new Vector3(2, 0.8f, 0.3f));
 		GameObject fire = Child("Fire", level, new Vector3(6, 0, 4));
 		fire.AddComponent<ParticleSystem>();
 		fire.AddComponent<FPSParticleSystemScaler>();

@@ -5,13 +5,7 @@ using Xunit;
 
 public class MainMenuTests
 {
-	static Session Menu(params (string key, object value)[] prefs)
-	{
-		Session s = new Session();
-		foreach ((string key, object value) in prefs)
-			if (value is int i) PlayerPrefs.SetInt(key, i); else PlayerPrefs.SetFloat(key, (float)value);
-		return s.Open("Main Menu");
-	}
+	static Session Menu(params (string key, object value)[] prefs) => new Session().Prefs(prefs).Open("Main Menu");
 
 	[Fact]
 	public void MenuOpensOnTheSavedProgress()
@@ -58,7 +52,7 @@ public class MainMenuTests
 		Assert.Equal("Campaign", s.Get<Image>("PlayButton").sprite.name);
 		s.Run("tap MainMenu OnPlayCampaign", "tap MainMenu OnPlayCampaign", "tap MainMenu OnPlayCampaign");
 		Assert.True(s.Active("Loading"));
-		Assert.Single(System.Text.RegularExpressions.Regex.Matches(s.Log, "ad requested"));
+		Assert.Equal(1, s.Count("ad requested"));
 		s.Run("wait 1.1");
 		Assert.Equal("Gameplay", Engine.SceneName);
 	}
@@ -217,7 +211,7 @@ public class MainMenuTests
 	{
 		Session s = Menu().Run("key Escape", "key Escape");
 		Assert.True(s.Active("QuitDialog"));
-		Assert.Single(System.Text.RegularExpressions.Regex.Matches(s.Log, "sound: click"));
+		Assert.Equal(1, s.Count("sound: click"));
 		s.Run("tap MainMenu OnQuitNo");
 		Assert.False(s.Active("QuitDialog"));
 		s.Run("tap MainMenu OnQuitYes");
