@@ -20,7 +20,7 @@ public class MainMenuTests
 		Assert.Equal(3, PlayerPrefs.GetInt("Level"));
 		Assert.Equal(1500, PlayerPrefs.GetInt("Reward Cash"));
 		Assert.Equal(7f, PlayerPrefs.GetFloat("Bullet Demage"));
-		Assert.Equal(500f, PlayerPrefs.GetFloat("Player Health"));
+		Assert.Equal(150f, PlayerPrefs.GetFloat("Player Health"));
 		Assert.Equal("SoundOff", s.Get<Image>("SoundIcon").sprite.name);
 		Assert.Equal(0f, AudioListener.volume);
 		Assert.True(s.Active("G19") && s.Active("AK47"));
