@@ -161,6 +161,7 @@ public static partial class Scenes
 				_rightHandTarget = Child("RightHand", ik, new Vector3(0, -0.1f, 0.1f)).transform,
 				_leftHandTarget = Child("LeftHand", ik, new Vector3(-0.1f, -0.1f, 0.4f)).transform,
 				_leftHandTargetRest = Child("LeftHandRest", ik, new Vector3(-0.3f, -0.5f, 0)).transform,
+				_lookTarget = i < 3 ? null : Child("Sight", ik, new Vector3(0, 0.1f, 0.6f)).transform,
 				_muzzle = muzzle.GetComponent<ParticleSystem>(), _bulletSpawner = Child("BulletSpawner", model, new Vector3(0, 0, 0.45f)).transform,
 				_weaponStats = new WeaponManager.WeaponStats
 				{

@@ -51,6 +51,7 @@ public class GameplayTests
 		Assert.Equal(0.4f, shooting._fireRate, 4);
 		Assert.Equal("Rifle", s.Get<Image>("WeaponImage").sprite.name);
 		Assert.Equal("AK47_reload", s.Get<CharacterAudioManager>("Player")._effectList[1]._clip.name);
+		Assert.Same(s.Find("AK47 IK").transform.GetChild(3), s.Get<IKHandler>("Player")._overriderLookTarget);
 		Assert.False(s.Get<Button>("NextWeapon").interactable);
 		s.Run("tap Managers OnPreviousWeapon");
 		Assert.True(s.Active("Deagle"));

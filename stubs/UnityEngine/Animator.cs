@@ -112,7 +112,6 @@ namespace UnityEngine
 		public void SetIKPosition(AvatarIKGoal goal, Vector3 p) { var ik = IK(goal); ik.position = p; _ik[goal] = ik; }
 		public void SetIKRotationWeight(AvatarIKGoal goal, float w) { var ik = IK(goal); ik.rotationWeight = w; _ik[goal] = ik; }
 		public void SetIKRotation(AvatarIKGoal goal, Quaternion r) { var ik = IK(goal); ik.rotation = r; _ik[goal] = ik; }
-		public Vector3 GetIKPosition(AvatarIKGoal goal) => IK(goal).position;
 		public float GetIKPositionWeight(AvatarIKGoal goal) => IK(goal).positionWeight;
 		(Vector3 position, float positionWeight, Quaternion rotation, float rotationWeight) IK(AvatarIKGoal goal) =>
 			_ik.TryGetValue(goal, out var ik) ? ik : (Vector3.zero, 0, Quaternion.identity, 0);

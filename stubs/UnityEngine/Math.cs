@@ -245,7 +245,6 @@ namespace UnityEngine
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
-		public Vector3 size => extents * 2;
 		public bool Contains(Vector3 p) =>
 			p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z;
 		public bool Intersects(Bounds o) =>
