@@ -13,8 +13,8 @@ public class Host
 {
 	public Host(TextWriter output)
 	{
-		Engine.Out = output;
 		Engine.Reset();
+		Engine.Out = output;
 		CrossPlatformInputManager.Reset();
 		Engine.SceneBuilder = Scenes.Build;
 	}
