@@ -218,12 +218,12 @@ public static partial class Scenes
 
 	static RuntimeAnimatorController _enemyController;
 
-	/// <summary>The enemies' states: stop and moving states drive the spline, alert turns and shoots.</summary>
+	/// <summary>The enemies' states: stop and moving states drive the spline, alert holds the route, turns and shoots.</summary>
 	static RuntimeAnimatorController EnemyController() => new RuntimeAnimatorController()
 		.AddState("Idle", Set(new AnimatorWaypointController(), ("_stopState", true), ("_idleInterval", 2f)))
 		.AddState("Walk", 4f, "Idle", null, Set(new AnimatorWaypointController(), ("_movementSpeed", 1.5f)))
 		.AddState("Alert Sprint", 1.5f, "Alert", null, Set(new AnimatorWaypointController(), ("_stopState", true), ("_movementSpeed", 4f)))
-		.AddState("Alert", Set(new SetLocalRotation(), ("_rotationalSmoothing", 5f)))
+		.AddState("Alert", Set(new SetLocalRotation(), ("_rotationalSmoothing", 5f)), new CharacterToRest())
 		.AddState("Shoot", Set(new ShootingDecision(), ("_shootingOptions", new[] { "Burst", "Single" })))
 		.AddState("Burst", 1f, "Alert", null, Set(new ShootingFX_Control(), ("_localAudioClip", Art<AudioClip>("burst")),
 			("_awakeningTime", 0.1f), ("_repetitionInterval", 0.15f), ("_repetitionStatus", true)))

@@ -17,6 +17,8 @@ public class Host
 		Engine.Out = output;
 		CrossPlatformInputManager.Reset();
 		Engine.SceneBuilder = Scenes.Build;
+		// The project's physics setting: shots and line checks meet bodies, not the enemies' alert triggers.
+		Physics.queriesHitTriggers = false;
 	}
 
 	public void Start() => Engine.LoadScene("Splash");

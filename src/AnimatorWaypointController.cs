@@ -35,7 +35,7 @@ public class AnimatorWaypointController : StateMachineBehaviour
 			}
 			// Leaving a stop state for movement drops any pending patrol so it cannot fire
 			// mid-move.
-			_localEnemyScriptReference.CancelInvoke("makeEnemyToPatrol");
+			_localEnemyScriptReference.CancelInvoke("patrol");
 		}
 	}
 	

@@ -147,8 +147,8 @@ public class Gamemanager : MonoBehaviour {
 		PlayerPrefs.SetInt("Cash", PlayerPrefs.GetInt("Reward Cash",0) + PlayerPrefs.GetInt("Cash",0));
 		PlayerPrefs.SetInt("Gold", PlayerPrefs.GetInt("Gold",0) + 2);
 		// Unlocks the next level only when the current level is the highest unlocked one; e.g.
-		// unlocked 3 and level 3 gives 4, unlocked 5 and level 3 stays 5.
-		PlayerPrefs.SetInt("Unlock Levels",(PlayerPrefs.GetInt("Unlock Levels",1) <= PlayerPrefs.GetInt("Level",1)) ? PlayerPrefs.GetInt("Level",1) + 1 : PlayerPrefs.GetInt("Unlock Levels",1));
+		// unlocked 3 and level 3 gives 4, unlocked 5 and level 3 stays 5; none past the last level.
+		PlayerPrefs.SetInt("Unlock Levels",(PlayerPrefs.GetInt("Unlock Levels",1) <= PlayerPrefs.GetInt("Level",1) && PlayerPrefs.GetInt("Level",1) < _levels.Length) ? PlayerPrefs.GetInt("Level",1) + 1 : PlayerPrefs.GetInt("Unlock Levels",1));
 	}
 
 	void OnLose()

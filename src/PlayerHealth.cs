@@ -78,6 +78,7 @@ public class PlayerHealth : MonoBehaviour {
     public void resetPlayerHealth() {
         _localPlayerCurrentHealth = _playerMaxHealth;
         _healthBar.localScale = new Vector3(1, 1, 1);
+        _playerDeath = false;
         _globalBroadCastStatus = false;
     }
 

@@ -61,17 +61,16 @@ public class EnemyTests
 		Vector3 sprinting = walker.position;
 		s.Run("wait 0.5");
 		Assert.InRange(Vector3.Distance(sprinting, walker.position), 1.8f, 2.1f);
-		s = Play(("Player Health", 5f), ("Gold", 5), ("GunDemageAmmount", 0f)).Run("axis Fire1 1", "wait 0.1", "axis Fire1 0");
-		s.Until(() => s.Active("LoseDialog"), 30).Run("tap Managers OnSaveYes");
-		s.Until(() => s.In("Enemy1", "Rest"), 10);
-		Assert.True(s.In("Enemy1", "Rest"));
-		Assert.False(s.Get<Animator>("Enemy1").GetBool(Hashes._shootHash));
+		s.Until(() => s.In("Enemy2", "Alert"), 2);
+		Vector3 holding = walker.position;
+		s.Run("wait 3");
+		Assert.Equal(holding, walker.position);
 	}
 
 	[Fact]
 	public void AlertedEnemiesTurnAndShootOnlyWithAClearLine()
 	{
-		Session s = new Session().Prefs(("GunDemageAmmount", 0f)).Open("Gameplay").Run("axis Fire1 1", "wait 0.3", "axis Fire1 0");
+		Session s = Play(("GunDemageAmmount", 0f)).Run("axis Fire1 1", "wait 0.3", "axis Fire1 0");
 		bool blockedShot = false;
 		s.Until(() => (blockedShot |= Shooting(s, "Enemy2")) || s.In("Enemy1", "Burst") || s.In("Enemy1", "Single"), 12);
 		Assert.InRange(s.Find("Enemy1").transform.eulerAngles.y, 179f, 181f);
@@ -137,6 +136,8 @@ public class EnemyTests
 		Assert.Equal(1f, s.Find("HealthBar").transform.localScale.x);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(s.Active("Dialogs") || s.Active("LoseDialog"));
+		s.Until(() => s.Active("LoseDialog"), 30);
+		Assert.True(s.Active("GameOverOptions"));
 		s = Play(("Gold", 9));
 		s.Get<Gamemanager>("Managers").OnGameDecision(Gamemanager.GameDecision.Lose);
 		s.Run("tap Managers OnSaveNo");

@@ -129,9 +129,13 @@ public class GameplayTests
 	[Fact]
 	public void ShotsFlyFromTheMagazineAndHitByRay()
 	{
-		Session s = TurnAround(Play()).Run("axis Vertical 1", "wait 0.3", "axis Vertical 0", "axis Fire1 1", "tap AimButton pressButton", "wait 0.5");
+		Session s = TurnAround(Play());
+		// Behind the wall, its alert trigger reaching out in front of it: the shot passes the trigger and hits the wall.
+		s.Find("Enemy1").transform.position = new Vector3(0, 0, -10);
+		s.Run("axis Vertical 1", "wait 0.3", "axis Vertical 0", "axis Fire1 1", "tap AimButton pressButton", "wait 0.5");
 		Assert.Equal(1, s.Count("sound: G19_shot"));
 		Assert.Contains("sound: ricochet", s.Log);
+		Assert.DoesNotContain("sound: flesh", s.Log);
 		s.Run("wait 1");
 		Assert.DoesNotContain(s.Find("Pool").GetComponentsInChildren<Bullet>(), b => !b._availabilityStatus);
 		Assert.DoesNotContain(s.Find("Pool").GetComponentsInChildren<FX_Impact>(), fx => !fx._availabilityStatus);

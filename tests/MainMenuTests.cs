@@ -26,6 +26,11 @@ public class MainMenuTests
 		Assert.True(s.Active("G19") && s.Active("AK47"));
 		Assert.Equal(1, PlayerPrefs.GetInt("G19$"));
 		Assert.True(s.Get<Button>("GunGold").interactable);
+		s = new Session().Prefs(("Level", 20), ("Unlock Levels", 20)).Open("Gameplay");
+		s.Get<Gamemanager>("Managers").OnGameDecision(Gamemanager.GameDecision.Win);
+		s.Open("Main Menu");
+		Assert.Equal("Level:20", s.Text("LevelText"));
+		Assert.True(s.Find("20").transform.GetChild(0).gameObject.activeSelf);
 	}
 
 	[Fact]

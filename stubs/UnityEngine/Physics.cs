@@ -65,6 +65,8 @@ namespace UnityEngine
 
 	public static class Physics
 	{
+		/// <summary>The project setting "Queries Hit Triggers".</summary>
+		public static bool queriesHitTriggers = true;
 		static readonly HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
 
 		internal static void Reset() => _touching.Clear();
@@ -80,7 +82,7 @@ namespace UnityEngine
 			bool found = false;
 			foreach (Collider c in Colliders())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
 				Bounds b = c.bounds;
 				// A collider that the ray starts inside is not hit.
 				if (b.Contains(origin) || !Enter(b, origin, dir, out float distance, out Vector3 normal)) continue;
