@@ -56,19 +56,23 @@ public static partial class Scenes
 		managers.AddComponent<MouseLock>();
 		Transform dialogs = Obj("Dialogs", hud, false).transform;
 		Transform win = Obj("WinDialog", dialogs, false).transform, lose = Obj("LoseDialog", dialogs, false).transform;
+		GameObject saveOptions = Obj("SaveOptions", lose, false);
+		Carry(Add<Button>("SaveYes", saveOptions.transform), "Managers", "OnSaveYes");
+		Carry(Add<Button>("SaveNo", saveOptions.transform), "Managers", "OnSaveNo");
 		Type levelProperties = typeof(Gamemanager).GetNestedType("LevelProperties", BindingFlags.NonPublic);
 		Array properties = Array.CreateInstance(levelProperties, 20);
 		for (int i = 0; i < 20; i++)
 			properties.SetValue(Set(Activator.CreateInstance(levelProperties, true), ("_playerPosition", new Vector3(0, 0, -(i % 2))), ("_minimapZoomLevel", 4f + i / 4)), i);
 		Set(managers.AddComponent<Gamemanager>(), ("_dialogs", dialogs.gameObject), ("_winDialog", win.gameObject), ("_loseDialog", lose.gameObject),
 			("_pauseDialog", Obj("PauseDialog", dialogs, false)), ("_quitDialog", Obj("QuitDialog", dialogs, false)),
-			("_nextButton", Obj("NextButton", win)), ("_winRewardCash", Add<Text>("RewardCash", win)),
-			("_saveActionOptions", Obj("SaveOptions", lose, false)), ("_gameOverOptions", Obj("GameOverOptions", lose, false)),
+			("_nextButton", Carry(Add<Button>("NextButton", win), "Managers", "OnNext").gameObject), ("_winRewardCash", Add<Text>("RewardCash", win)),
+			("_saveActionOptions", saveOptions), ("_gameOverOptions", Obj("GameOverOptions", lose, false)),
 			("_buttonClick", Art<AudioClip>("click")), ("_goldPurchaseSound", Art<AudioClip>("gold")),
 			("_gameplay", Art<AudioMixerSnapshot>("Gameplay")), ("_pausedState", Art<AudioMixerSnapshot>("Paused")),
 			("_localMaterials", Costumes.Select(Art<Material>).ToArray()),
 			("_levels", Enumerable.Range(1, 20).Select(Level).ToArray()), ("_localLevelProperties", properties));
-		Set(managers.AddComponent<GunChangeManager>(), ("_nextButton", Add<Button>("NextWeapon", hud)), ("_previousButton", Add<Button>("PreviousWeapon", hud)),
+		Set(managers.AddComponent<GunChangeManager>(), ("_nextButton", Carry(Add<Button>("NextWeapon", hud), "Managers", "OnNextWeapon")),
+			("_previousButton", Carry(Add<Button>("PreviousWeapon", hud), "Managers", "OnPreviousWeapon")),
 			("_localWeaponImages", Add<Image>("WeaponImage", hud)), ("_pistolSprite", Art<Sprite>("Pistol")), ("_rifleSprite", Art<Sprite>("Rifle")));
 
 		GameObject pool = Obj("Pool");
@@ -174,6 +178,8 @@ public static partial class Scenes
 		Set(player.AddComponent<IKHandler>(), ("_bodyWeight", 0.3f), ("_headWeight", 0.8f), ("_clampWeight", 0.5f), ("_weaponHolder", weaponHolder));
 		AudioSource foley = Source("RunFoley", p);
 		foley.volume = 0.8f;
+		foley.clip = Art<AudioClip>("run_foley");
+		foley.loop = true;
 		Set(player.AddComponent<CharacterAudioManager>(), ("_gunSounds", Source("GunSounds", p)), ("_runFoley", foley),
 			("_walkThreshold", 0.5f), ("_runThreshold", 0.3f), ("_footStep1", Source("Footsteps", p)),
 			("_footStepsClips", new[] { Art<AudioClip>("step1"), Art<AudioClip>("step2") }), ("_effectSource", Source("Effects", p)),

@@ -1,12 +1,14 @@
 // The example host: does Unity's part for the game's scripts. It starts the Splash scene, builds each scene
 // that the game loads (Scenes.cs), and turns typed lines into a player's taps, keys, joystick and swipes.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
 
 public class Host
@@ -67,6 +69,8 @@ public class Host
 				Pointer(words[1], new PointerEventData(), "OnEndDrag", "OnPointerUp");
 				break;
 			case "show":
+				Engine.Log("cursor " + (Cursor.visible ? "shown" : "hidden") + ", volume " + AudioListener.volume.ToString("F2", CultureInfo.InvariantCulture)
+					+ ", time scale " + Time.timeScale.ToString("F2", CultureInfo.InvariantCulture));
 				foreach (GameObject root in Engine.SceneObjects.Where(g => g.transform.parent == null && g.activeSelf)) Show(root, 0);
 				break;
 			case "prefs":
@@ -85,7 +89,8 @@ public class Host
 	public static GameObject Find(string name) =>
 		Engine.SceneObjects.Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
 
-	/// <summary>What a button's OnClick does: calls the method on the object's components.</summary>
+	/// <summary>What a finger on a button does: calls the method on the object's components, through one of the
+	/// scene's buttons that carry the call while it can be pressed.</summary>
 	void Tap(string objectName, string method, string argument)
 	{
 		GameObject target = Find(objectName);
@@ -94,16 +99,25 @@ public class Host
 		{
 			MethodInfo m = behaviour.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (argument == null ? 0 : 1));
 			if (m == null) continue;
-			if (argument == null) { Engine.Send(behaviour, method); return; }
-			Type type = m.GetParameters()[0].ParameterType;
 			object value = argument;
+			Type type = argument == null ? null : m.GetParameters()[0].ParameterType;
 			if (type == typeof(GameObject))
 			{
 				value = Find(argument);
 				if (value == null) { Engine.Log("no object " + argument); return; }
 			}
-			else if (type != typeof(string)) value = Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
-			Engine.Send(behaviour, method, value);
+			else if (type != null && type != typeof(string))
+			{
+				try { value = Convert.ChangeType(argument, type, CultureInfo.InvariantCulture); }
+				catch (Exception e) when (e is FormatException || e is OverflowException) { Engine.Log("not a " + type.Name + ": " + argument); return; }
+			}
+			OnClick[] buttons = Engine.SceneObjects.SelectMany(g => g.GetComponents<OnClick>()).Where(c => c._target == objectName && c._method == method).ToArray();
+			if (buttons.Length > 0 && !buttons.Any(c => (c._argument == null || c._argument == argument) && c.gameObject.activeInHierarchy && c.GetComponent<Button>().interactable))
+			{
+				Engine.Log("the button is off: " + method + (argument == null ? "" : " " + argument));
+				return;
+			}
+			if (argument == null) Engine.Send(behaviour, method); else Engine.Send(behaviour, method, value);
 			return;
 		}
 		Engine.Log("no method " + method + " on " + objectName);
@@ -119,12 +133,37 @@ public class Host
 				Engine.Send(behaviour, e, data);
 	}
 
+	/// <summary>One line an object: its name, position, what a player sees or hears of it where it isn't the
+	/// default, and its text.</summary>
 	static void Show(GameObject g, int depth)
 	{
-		Vector3 p = g.transform.position;
-		string text = g.GetComponent<UnityEngine.UI.Text>()?.text;
-		Engine.Log(new string(' ', depth * 2) + g.name + " " + p + (text == null ? "" : " \"" + text + "\""));
-		for (int i = 0; i < g.transform.childCount; i++)
-			if (g.transform.GetChild(i).gameObject.activeSelf) Show(g.transform.GetChild(i).gameObject, depth + 1);
+		Transform t = g.transform;
+		List<string> seen = new List<string>();
+		void see(string what, string value, string byDefault = null) { if (value != byDefault) seen.Add(what + " " + value); }
+		if (Quaternion.Angle(t.rotation, Quaternion.identity) > 0.01f) seen.Add("rotation " + t.eulerAngles);
+		see("scale", t.lossyScale.ToString(), Vector3.one.ToString());
+		if (g.GetComponent<Button>() is Button button && !button.interactable) seen.Add("off");
+		foreach (Graphic graphic in g.GetComponents<Graphic>().Where(x => !(x is Text)))
+		{
+			see("sprite", (graphic as Image)?.sprite?.name);
+			see("colour", graphic.color.ToString(), Color.white.ToString());
+			see("fill", (graphic as Image)?.fillAmount.ToString("F2", CultureInfo.InvariantCulture), (graphic as Image) == null ? null : "1.00");
+		}
+		see("colour", g.GetComponent<GUITexture>()?.color.ToString(), g.GetComponent<GUITexture>() == null ? null : Color.white.ToString());
+		see("material", g.GetComponent<Renderer>()?.material?.name);
+		see("field of view", g.GetComponent<Camera>()?.fieldOfView.ToString("F1", CultureInfo.InvariantCulture), g.GetComponent<Camera>() == null ? null : "60.0");
+		see("state", g.GetComponent<Animator>()?.currentStateName);
+		foreach (AudioSource source in g.GetComponents<AudioSource>().Where(x => x.isPlaying))
+			seen.Add("playing " + source.clip.name + " " + source.volume.ToString("F2", CultureInfo.InvariantCulture));
+		string text = g.GetComponent<Text>()?.text;
+		Engine.Log(new string(' ', depth * 2) + g.name + " " + t.position + string.Concat(seen.Select(x => ", " + x)) + (text == null ? "" : " \"" + text + "\""));
+		for (int i = 0; i < t.childCount; i++)
+			if (t.GetChild(i).gameObject.activeSelf) Show(t.GetChild(i).gameObject, depth + 1);
 	}
+}
+
+/// <summary>A button's OnClick call as the scene holds it: the object, the method and its argument.</summary>
+public class OnClick : MonoBehaviour
+{
+	public string _target, _method, _argument;
 }

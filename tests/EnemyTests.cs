@@ -180,7 +180,9 @@ public class EnemyTests
 	[Fact]
 	public void NextMainMenuAndRestartChangeScenes()
 	{
-		Session s = Play(("Level", 3)).Run("tap Managers OnNext", "wait 0.02");
+		Session s = Play(("Level", 3));
+		s.Get<Gamemanager>("Managers").OnGameDecision(Gamemanager.GameDecision.Win);
+		s.Run("tap Managers OnNext", "wait 0.02");
 		Assert.Equal(4, PlayerPrefs.GetInt("Level"));
 		Assert.Equal("Main Menu", Engine.SceneName);
 		s = Play().Run("tap Managers OnPause", "tap Managers OnMainMenu", "wait 0.02");

@@ -196,6 +196,7 @@ public class GameplayTests
 		Assert.Equal(0f, audio._runFoley.volume, 2);
 		TurnAround(s.Run("axis Vertical 0")).Run("axis Vertical 1", "wait 1.2");
 		Assert.Equal(0.8f, audio._runFoley.volume, 2);
+		Assert.Matches(@"RunFoley \(.*\), rotation .*, playing run_foley 0\.80\n", s.Run("show").Log.Replace("\r", ""));
 		int steps = s.Count("sound: step");
 		Assert.InRange(steps - 2, 3, 4);
 		s.Run("axis Vertical 0", "wait 1");

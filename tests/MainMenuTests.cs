@@ -36,7 +36,7 @@ public class MainMenuTests
 	[Fact]
 	public void TappingAnUnlockedLevelSelectsItAndUnmarksTheLastOne()
 	{
-		Session s = Menu(("Unlock Levels", 3)).Run("tap MainMenu OnLevelSelection 2");
+		Session s = Menu(("Unlock Levels", 3)).Run("tap MainMenu OnPlayCampaign", "tap MainMenu OnLevelSelection 2");
 		Assert.True(s.Find("2").transform.GetChild(0).gameObject.activeSelf);
 		Assert.False(s.Find("3").transform.GetChild(0).gameObject.activeSelf);
 		Assert.Equal(Color.white, s.Get<Image>("3").color);
@@ -121,7 +121,8 @@ public class MainMenuTests
 	[Fact]
 	public void BuyingTakesThePriceOnlyWhenThereIsEnough()
 	{
-		Session s = Menu(("Cash", 5000), ("Gold", 10)).Run("tap MainMenu selectGun Beretta", "tap MainMenu gunCashPurchaseEvent");
+		Session s = Menu(("Cash", 5000), ("Gold", 10)).Run("tap MainMenu OnWeaponChange", "tap MainMenu weaponSelectionDialog GunsDialog",
+			"tap MainMenu selectGun Beretta", "tap MainMenu gunCashPurchaseEvent");
 		Assert.Equal(2000, PlayerPrefs.GetInt("Cash"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Beretta$"));
 		Assert.Equal(": 2000", s.Text("CashText"));
@@ -129,7 +130,7 @@ public class MainMenuTests
 		s.Run("tap MainMenu gunGoldPurchaseEvent");
 		Assert.Equal(0, PlayerPrefs.GetInt("Gold"));
 		Assert.True(s.Active("GunUpgrades"));
-		s.Run("tap MainMenu selectRifle MP5", "tap MainMenu rifleCashPurchaseEvent");
+		s.Run("tap MainMenu weaponSelectionDialog RiflesDialog", "tap MainMenu selectRifle MP5", "tap MainMenu rifleCashPurchaseEvent");
 		Assert.Contains("sound: error", s.Log);
 		Assert.Equal(2000, PlayerPrefs.GetInt("Cash"));
 		Assert.Equal(0, PlayerPrefs.GetInt("MP5$"));
@@ -138,7 +139,8 @@ public class MainMenuTests
 	[Fact]
 	public void UpgradesCostMoreEachLevelUpToMax()
 	{
-		Session s = Menu(("Cash", 100000), ("AK47$", 1), ("AK47G", 1), ("G19G", 1));
+		Session s = Menu(("Cash", 100000), ("AK47$", 1), ("AK47G", 1), ("G19G", 1))
+			.Run("tap MainMenu OnWeaponChange", "tap MainMenu weaponSelectionDialog RiflesDialog");
 		for (int i = 0; i < 4; i++) s.Run("tap MainMenu rifleFireRateUpdateEvent");
 		Assert.Equal(100000 - 600 - 1200 - 1800 - 2400, PlayerPrefs.GetInt("Cash"));
 		Assert.Equal("Max", s.Text("RifleFireRatePrice"));
@@ -149,7 +151,7 @@ public class MainMenuTests
 		Assert.Equal(2f, PlayerPrefs.GetFloat("RifleDemageAmmount"));
 		Assert.Equal(2, PlayerPrefs.GetInt("RifleClipSize"));
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("RifleReloadTime"));
-		s.Run("tap MainMenu gunClipSizeUpdateEvent", "tap MainMenu gunReloadTimeUpdateEvent", "tap MainMenu gunDemageRateUpdateEvent");
+		s.Run("tap MainMenu weaponSelectionDialog GunsDialog", "tap MainMenu gunClipSizeUpdateEvent", "tap MainMenu gunReloadTimeUpdateEvent", "tap MainMenu gunDemageRateUpdateEvent");
 		Assert.Equal(2, PlayerPrefs.GetInt("GunClipSize"));
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("GunReloadTime"));
 		Assert.Equal(2f, PlayerPrefs.GetFloat("GunDemageAmmount"));
@@ -165,6 +167,9 @@ public class MainMenuTests
 		s.Run("tap MainMenu selectUniform 2");
 		Assert.Equal("10000", s.Text("CostumePrice"));
 		Assert.False(s.Get<Button>("BuyCostume").interactable);
+		s.Run("tap MainMenu purchaseCostume");
+		Assert.Contains("the button is off: purchaseCostume", s.Log);
+		Assert.Equal((6000, 0), (PlayerPrefs.GetInt("Cash"), PlayerPrefs.GetInt("Costume#2")));
 		s.Run("tap MainMenu selectUniform 1");
 		Assert.True(s.Get<Button>("BuyCostume").interactable);
 		s.Run("tap MainMenu purchaseCostume");

@@ -98,6 +98,8 @@ namespace UnityEngine
 		public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 		public void ResetTrigger(int id) => _triggers.Remove(id);
 
+		/// <summary>The current state's name, for the host's view of the scene.</summary>
+		public string currentStateName => _state?.name;
 		public bool IsInTransition(int layer) => false;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { Init(); return new AnimatorStateInfo { _name = _state?.name }; }
 
