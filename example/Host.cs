@@ -139,22 +139,30 @@ public class Host
 	{
 		Transform t = g.transform;
 		List<string> seen = new List<string>();
-		void see(string what, string value, string byDefault = null) { if (value != byDefault) seen.Add(what + " " + value); }
-		if (Quaternion.Angle(t.rotation, Quaternion.identity) > 0.01f) seen.Add("rotation " + t.eulerAngles);
-		see("scale", t.lossyScale.ToString(), Vector3.one.ToString());
-		if (g.GetComponent<Button>() is Button button && !button.interactable) seen.Add("off");
-		foreach (Graphic graphic in g.GetComponents<Graphic>().Where(x => !(x is Text)))
+		void see(bool shown, string what) { if (shown) seen.Add(what); }
+		bool coloured(Color c) => c.ToString() != Color.white.ToString();
+		string number(float f, string format) => f.ToString(format, CultureInfo.InvariantCulture);
+		see(Quaternion.Angle(t.rotation, Quaternion.identity) > 0.01f, "rotation " + t.eulerAngles);
+		see(t.lossyScale != Vector3.one, "scale " + t.lossyScale);
+		see(g.GetComponent<Button>() is Button button && !button.interactable, "off");
+		if (g.GetComponent<Image>() is Image image)
 		{
-			see("sprite", (graphic as Image)?.sprite?.name);
-			see("colour", graphic.color.ToString(), Color.white.ToString());
-			see("fill", (graphic as Image)?.fillAmount.ToString("F2", CultureInfo.InvariantCulture), (graphic as Image) == null ? null : "1.00");
+			see(image.sprite != null, "sprite " + image.sprite?.name);
+			see(coloured(image.color), "colour " + image.color);
+			see(image.fillAmount != 1, "fill " + number(image.fillAmount, "F2"));
 		}
-		see("colour", g.GetComponent<GUITexture>()?.color.ToString(), g.GetComponent<GUITexture>() == null ? null : Color.white.ToString());
-		see("material", g.GetComponent<Renderer>()?.material?.name);
-		see("field of view", g.GetComponent<Camera>()?.fieldOfView.ToString("F1", CultureInfo.InvariantCulture), g.GetComponent<Camera>() == null ? null : "60.0");
-		see("state", g.GetComponent<Animator>()?.currentStateName);
+		RawImage raw = g.GetComponent<RawImage>();
+		GUITexture texture = g.GetComponent<GUITexture>();
+		Material material = g.GetComponent<Renderer>()?.material;
+		Camera camera = g.GetComponent<Camera>();
+		string state = g.GetComponent<Animator>()?.currentStateName;
+		see(raw != null && coloured(raw.color), "colour " + raw?.color);
+		see(texture != null && coloured(texture.color), "colour " + texture?.color);
+		see(material != null, "material " + material?.name);
+		see(camera != null && camera.fieldOfView != 60, "field of view " + number(camera?.fieldOfView ?? 0, "F1"));
+		see(state != null, "state " + state);
 		foreach (AudioSource source in g.GetComponents<AudioSource>().Where(x => x.isPlaying))
-			seen.Add("playing " + source.clip.name + " " + source.volume.ToString("F2", CultureInfo.InvariantCulture));
+			seen.Add("playing " + source.clip.name + " " + number(source.volume, "F2"));
 		string text = g.GetComponent<Text>()?.text;
 		Engine.Log(new string(' ', depth * 2) + g.name + " " + t.position + string.Concat(seen.Select(x => ", " + x)) + (text == null ? "" : " \"" + text + "\""));
 		for (int i = 0; i < t.childCount; i++)
