@@ -275,8 +275,11 @@ public class Gamemanager : MonoBehaviour {
 	void OnCloseQuitDialog()
 	{
 		_quitDialogStatus = false;
-		_dialogs.SetActive(false);
 		_quitDialog.SetActive(false);
+		// A win, lose or pause dialog under it stays shown, with time stopped.
+		if(_winDialog.activeSelf || _loseDialog.activeSelf || _pauseDialog.activeSelf)
+			return;
+		_dialogs.SetActive(false);
 		_gameplay.TransitionTo(0f);
 		Time.timeScale = 1f;
 	}

@@ -109,6 +109,7 @@ public class InputHandler : MonoBehaviour {
         _horizontal = CrossPlatformInputManager.GetAxis("Horizontal");
         _vertical = CrossPlatformInputManager.GetAxis("Vertical");
         _mouse1 = CrossPlatformInputManager.GetAxis("Fire1");
+        _fire3 = CrossPlatformInputManager.GetAxis("Fire3");
         _mouse2 = ButtonHandlerPressed._buttonState;
         _mouseX = SwipeManager._touchPointer["Horizontal"];
         _mouseY = SwipeManager._touchPointer["Vertical"];

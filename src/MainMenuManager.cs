@@ -295,6 +295,7 @@ public class MainMenuManager : MonoBehaviour {
 		case ShowResult.Finished:
 			Debug.Log ("Ad Finished. Rewarding player...");
 			PlayerPrefs.SetInt("Gold",PlayerPrefs.GetInt("Gold")+100);
+			processOtherDefaults ();
 			break;
 		case ShowResult.Skipped:
 			Debug.Log("Ad Skipped");
@@ -327,6 +328,7 @@ public class MainMenuManager : MonoBehaviour {
 		case ShowResult.Finished:
 			Debug.Log ("Ad Finished. Rewarding player...");
 			PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")+10000);
+			processOtherDefaults ();
 			break;
 		case ShowResult.Skipped:
 			Debug.Log("Ad Skipped");

@@ -28,6 +28,8 @@ public class ObjectRotation: MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
 			// Idle spin is 0.1 * _rotationSpeed degrees per second; a drag adds delta.x *
 			// _touchSenstivity on top while the finger moves.
 			_yRotation += (.10f * _rotationSpeed + _dragMultiplier ) * Time.deltaTime;
+			// A drag event counts for one frame, so a finger held still adds nothing.
+			_dragMultiplier = 0.0f;
 		
 			// X is held at -90 so the model keeps its upright pose while only Y turns.
 			Quaternion _temp = Quaternion.Euler(-90.0f , _yRotation , 0.0f);

@@ -105,13 +105,12 @@ public class WeaponManager : MonoBehaviour
         if(weapon._modelAnimator){
             _handleShooting._animator = weapon._modelAnimator;
         }else{
-            _handleShooting._animator = null;
+            _handleShooting._animator = weapon._ikHolder.GetComponent<Animator>();
         }
 
         // Base rate times 4, divided by the argument. For example, 0.1 and 2 give 0.2. An argument
         // of zero gives infinity.
         _handleShooting._fireRate=(weapon._weaponStats._fireRate*4f)/_weaponFireRate;
-        _handleShooting._animator = weapon._ikHolder.GetComponent<Animator>();
         _handleShooting._bulletSpawnPoint = weapon._bulletSpawner;
         // Current bullets and magazine both start at base plus clip size. For example, 30 plus 10
         // gives 40.

@@ -175,6 +175,11 @@ public class EnemyTests
 		Assert.Equal(1f, Time.timeScale);
 		s.Run("key Escape", "tap Managers OnQuitYes", "wait 0.02");
 		Assert.Equal("Splash", Engine.SceneName);
+		s = Play();
+		s.Get<Gamemanager>("Managers").OnGameDecision(Gamemanager.GameDecision.Lose);
+		s.Run("key Escape", "tap Managers OnQuitNo");
+		Assert.True(s.Active("Dialogs") && s.Active("LoseDialog"));
+		Assert.Equal(0f, Time.timeScale);
 	}
 
 	[Fact]

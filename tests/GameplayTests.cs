@@ -44,7 +44,10 @@ public class GameplayTests
 		Assert.Same(s.Find("Deagle IK").transform.GetChild(0), s.Get<IKHandler>("Player")._rightHandIKTarget);
 		Assert.True(s.Get<Button>("NextWeapon").interactable);
 		Assert.False(s.Get<Button>("PreviousWeapon").interactable);
+		Assert.Same(s.Get<Animator>("Deagle IK"), shooting._animator);
+		Animator rifleAnimator = s.Get<WeaponManager>("Player")._weapons[5]._modelAnimator = s.Find("AK47").AddComponent<Animator>();
 		s.Run("tap Managers OnNextWeapon");
+		Assert.Same(rifleAnimator, shooting._animator);
 		Assert.True(s.Active("AK47"));
 		Assert.False(s.Active("Deagle"));
 		Assert.Equal(31, shooting._magzineCount);
@@ -74,6 +77,9 @@ public class GameplayTests
 		Assert.Equal(1f, player.GetComponent<Collider>().material.dynamicFriction);
 		s.Run("axis Vertical 1", "wait 1");
 		Assert.InRange(body.velocity.magnitude, 3.4f, 3.8f);
+		s.Run("axis Fire3 1", "wait 1");
+		Assert.InRange(body.velocity.magnitude, 1.7f, 2f);
+		s.Run("axis Fire3 0");
 		Vector3 cameraForward = s.Find("CameraArm").transform.forward;
 		Assert.InRange(Vector3.Angle(player.transform.forward, new Vector3(cameraForward.x, 0, cameraForward.z)), 0f, 10f);
 		player.transform.position += new Vector3(0, 3, 0);

@@ -236,7 +236,9 @@ public class MainMenuTests
 		Session s = Menu().Run("wait 1");
 		float idle = s.Find("G19").transform.eulerAngles.y;
 		Assert.InRange(idle, 9f, 12f);
-		s.Run("down GunShowcase", "drag GunShowcase 30 0", "wait 1", "up GunShowcase");
+		s.Run("down GunShowcase");
+		for (int i = 0; i < 60; i++) s.Run("drag GunShowcase 30 0", "wait 0.0167");
+		s.Run("up GunShowcase");
 		Assert.InRange(s.Find("G19").transform.eulerAngles.y - idle, 69f, 71f);
 		Assert.Equal(new Vector3(1, 0.5f * 1920 / 1080, 1), s.Find("Background").transform.localScale);
 	}
