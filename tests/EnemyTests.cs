@@ -175,6 +175,8 @@ public class EnemyTests
 		Assert.Equal(1f, Time.timeScale);
 		s.Run("key Escape", "tap Managers OnQuitYes", "wait 0.02");
 		Assert.Equal("Splash", Engine.SceneName);
+		s.Run("wait 3.1");
+		Assert.Equal("Main Menu", Engine.SceneName);
 		s = Play();
 		s.Get<Gamemanager>("Managers").OnGameDecision(Gamemanager.GameDecision.Lose);
 		s.Run("key Escape", "tap Managers OnQuitNo");
