@@ -81,11 +81,11 @@ public class Gamemanager : MonoBehaviour {
 		_localMinimap._zoomLevel = _localLevelProperties[PlayerPrefs.GetInt("Level",1) - 1]._minimapZoomLevel;
 	}
 
-	private bool adBool;
+	private bool _adAllowed;
 
 	void Start () 
 	{
-		adBool = true;
+		_adAllowed = true;
 		// Ads initialise on every gameplay scene start.
 		Advertisement.Initialize ("XXXXXXXX");
 		_localAudioSource = gameObject.AddComponent <AudioSource>();
@@ -127,14 +127,14 @@ public class Gamemanager : MonoBehaviour {
 
 	void OnWin()
 	{
-		// At most one ad until OnResume re-arms adBool; only OnResume sets it true again.
-		if (adBool) {
+		// At most one ad until OnResume re-arms _adAllowed; only OnResume sets it true again.
+		if (_adAllowed) {
 			if (Advertisement.IsReady ()) {
 				Advertisement.Show();
 			} else {
 				AdsManager.Instance.ShowInterstitial();
 			}
-			adBool = false;
+			_adAllowed = false;
 	
 		}
 		Time.timeScale = 0f;
@@ -153,14 +153,14 @@ public class Gamemanager : MonoBehaviour {
 
 	void OnLose()
 	{
-		if (adBool) {
+		if (_adAllowed) {
 			if(Heyzap.HZInterstitialAd.IsAvailable()){
 				Heyzap.HZInterstitialAd.show();
 			}
 			else {
 			AdsManager.Instance.ShowHeyzappadd();
 			}
-			adBool = false;
+			_adAllowed = false;
 
 		}
 		Time.timeScale = 0f;
@@ -181,13 +181,13 @@ public class Gamemanager : MonoBehaviour {
 
 	public void OnPause()
 	{
-		if (adBool) {
+		if (_adAllowed) {
 			if (Advertisement.IsReady ()) {
 				Advertisement.Show();
 			} else {
 				AdsManager.Instance.ShowStartApp();
 			}
-			adBool = false;
+			_adAllowed = false;
 		}
 		_localAudioSource.PlayOneShot(_buttonClick);
 		Time.timeScale = 0f;
@@ -205,7 +205,7 @@ public class Gamemanager : MonoBehaviour {
 	}
 	public void OnResume()
 	{
-		adBool = true;
+		_adAllowed = true;
 		_localAudioSource.PlayOneShot(_buttonClick);
 		_pauseDialog.SetActive(false);
 		_dialogs.SetActive(false);

@@ -54,10 +54,9 @@ public class IKHandler : MonoBehaviour {
 
         if (_state._aiming && !_state._reloading) {
             Vector3 targetDirection = _aimHelper.position - transform.position;
-            // This is an angle in degrees, not a dot product. Full weight applies only when the
-            // aim point is in front of the character (under 90°).
-            float dot = Vector3.Angle(transform.forward, targetDirection);
-            if (dot < 90)
+            // Full weight applies only when the aim point is in front of the character (under 90°).
+            float angle = Vector3.Angle(transform.forward, targetDirection);
+            if (angle < 90)
                 _targetWeight = 1f;
             else
                 _targetWeight = 0f;

@@ -62,7 +62,7 @@ public class MainMenuManager : MonoBehaviour {
 
 	[SerializeField]private GameObject _quitDialog;
 	private bool _quitDialogStatus;
-	bool adBool=true;
+	bool _adAllowed=true;
 	[Serializable]
 	public class ButtonAttributes {
 		public Color _unlockedColor;
@@ -72,7 +72,7 @@ public class MainMenuManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		adBool = true;
+		_adAllowed = true;
 		Advertisement.Initialize ("YOUR_UNITY_ADS_GAME_ID");
 		Time.timeScale = 1;
 		PlayerPrefs.SetInt ("Costume#" + 0, 1);
@@ -146,9 +146,9 @@ public class MainMenuManager : MonoBehaviour {
 			if (_levelSelection.activeSelf && _selectedLevel >= 0) {
 				_loading.SetActive (true);
 			} 
-			if(adBool == true) {
+			if(_adAllowed == true) {
 				AdsManager.Instance.ShowInterstitial ();
-				adBool = false;
+				_adAllowed = false;
 			}
 				
 			Invoke("Gameplay",1f);
@@ -275,23 +275,23 @@ public class MainMenuManager : MonoBehaviour {
 	}
 
 	public void ShowAdForGold() {
-		ShowadGold("rewardedVideoZone");
+		ShowAdGold("rewardedVideoZone");
 	}
 
-	private void ShowadGold(string zone = "rewardedVideoZone") {
+	private void ShowAdGold(string zone = "rewardedVideoZone") {
 		
 		ShowOptions options = new ShowOptions();
-		options.resultCallback = AdCallbackhandler1;
+		options.resultCallback = GoldAdCallbackHandler;
 		if (Advertisement.IsReady(zone)) {
 			Advertisement.Show(zone, options);
 		}
 
 	}
 
-	void AdCallbackhandler1(ShowResult result1) {
+	void GoldAdCallbackHandler(ShowResult result) {
 
 		
-		switch (result1) {
+		switch (result) {
 		case ShowResult.Finished:
 			Debug.Log ("Ad Finished. Rewarding player...");
 			PlayerPrefs.SetInt("Gold",PlayerPrefs.GetInt("Gold")+100);
@@ -314,14 +314,14 @@ public class MainMenuManager : MonoBehaviour {
 	private void ShowAdCash(string zone = "rewardedVideoZone") {
 
 		ShowOptions options = new ShowOptions();
-		options.resultCallback = AdCallbackhandler;
+		options.resultCallback = CashAdCallbackHandler;
 		if (Advertisement.IsReady(zone)) {
 			Advertisement.Show(zone, options);
 		}
 
 	}
 	
-	void AdCallbackhandler(ShowResult result) {
+	void CashAdCallbackHandler(ShowResult result) {
 		
 		
 		switch (result) {
