@@ -68,7 +68,7 @@ public class Gamemanager : MonoBehaviour {
 		_localMinimap = GameObject.FindGameObjectWithTag("Minimap").GetComponent<Minimap>();
 		ObjectsInstantiations();
 		// Next is offered only up to level 19, so level 20 has no next level.
-		_nextButton.SetActive ((PlayerPrefs.GetInt("Level",1) <= 19) ? true : false);
+		_nextButton.SetActive (PlayerPrefs.GetInt("Level",1) <= 19);
 	}
 
 	void ObjectsInstantiations()

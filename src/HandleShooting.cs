@@ -132,7 +132,7 @@ public class HandleShooting : MonoBehaviour {
         Vector3 _shootDirection = _state._lookHitPosition - _bulletSpawnPoint.position;
 
         RaycastHit hitInfo;
-        if (Physics.Raycast(_bulletSpawnPoint.position, _shootDirection, out hitInfo, Mathf.Infinity, (int)_state._layerMask)) {
+        if (Physics.Raycast(_bulletSpawnPoint.position, _shootDirection, out hitInfo, Mathf.Infinity, _state._layerMask)) {
             _pools.fireBullet(_bulletSpawnPoint.position, hitInfo.point);
         } else {
             _pools.fireBullet(_bulletSpawnPoint.position, _state._lookHitPosition);

@@ -122,7 +122,7 @@ public class InputHandler : MonoBehaviour {
         _stateManager._walk = _fire3 > 0f;
         _stateManager._horizontal = _horizontal;
         _stateManager._vertical = _vertical;
-        _stateManager._vault =  _vault >= 1f ? true : false;
+        _stateManager._vault =  _vault >= 1f;
 
         if (_stateManager._aiming) {
             _targetZ = _cameraAimingZ;

@@ -146,7 +146,7 @@ public class MainMenuManager : MonoBehaviour {
 			if (_levelSelection.activeSelf && _selectedLevel >= 0) {
 				_loading.SetActive (true);
 			} 
-			if(_adAllowed == true) {
+			if(_adAllowed) {
 				AdsManager.Instance.ShowInterstitial ();
 				_adAllowed = false;
 			}
@@ -376,15 +376,15 @@ public class MainMenuManager : MonoBehaviour {
 				_gunsPurchase._clipRate.text = PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) >= 4 ? "Max" : (_localObject._clipSizeUpgradeCost * (PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) + 1)).ToString ();
 				_gunsPurchase._reloadRate.text = (int)PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) >= 4 ? "Max" : (_localObject._reloadTimeUpgradeCost * ((int)PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) + 1)).ToString ();
 
-				_gunsPurchase._fireRateUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "fuplevel", 0) >= 4 ? false : true ;
-				_gunsPurchase._demageRateUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "duplevel", 0) >= 4 ? false : true ;
-				_gunsPurchase._clipUpdateButton.interactable = PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) >= 4 ? false : true ;
-				_gunsPurchase._reloadUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) >= 4 ? false : true ;
+				_gunsPurchase._fireRateUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "fuplevel", 0) < 4;
+				_gunsPurchase._demageRateUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "duplevel", 0) < 4;
+				_gunsPurchase._clipUpdateButton.interactable = PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) < 4;
+				_gunsPurchase._reloadUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) < 4;
 
-				_gunsPurchase._clipSizeBar.fillAmount = (float)PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) / (float)_localObject._totalUpdates;
-				_gunsPurchase._demageRateBar.fillAmount = (float)PlayerPrefs.GetFloat (_localObject._gunName + "duplevel", 0) / (float)_localObject._totalUpdates;
-				_gunsPurchase._fireRateBar.fillAmount = (float)PlayerPrefs.GetFloat (_localObject._gunName + "fuplevel", 0) / (float)_localObject._totalUpdates;
-				_gunsPurchase._reloadTimeBar.fillAmount = (float)PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) / (float)_localObject._totalUpdates;
+				_gunsPurchase._clipSizeBar.fillAmount = (float)PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) / _localObject._totalUpdates;
+				_gunsPurchase._demageRateBar.fillAmount = PlayerPrefs.GetFloat (_localObject._gunName + "duplevel", 0) / _localObject._totalUpdates;
+				_gunsPurchase._fireRateBar.fillAmount = PlayerPrefs.GetFloat (_localObject._gunName + "fuplevel", 0) / _localObject._totalUpdates;
+				_gunsPurchase._reloadTimeBar.fillAmount = PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) / _localObject._totalUpdates;
 				processGunParameters ();
 			}
 		} else {
@@ -415,15 +415,15 @@ public class MainMenuManager : MonoBehaviour {
 				_riflePurchase._clipRate.text = PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) >= 4 ? "Max" : (_localObject._clipSizeUpgradeCost * (PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) + 1)).ToString ();
 				_riflePurchase._reloadRate.text = (int)PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) >= 4 ? "Max" : (_localObject._reloadTimeUpgradeCost * ((int)PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) + 1)).ToString ();
 
-				_riflePurchase._fireRateUpdateButton.interactable =( (int)PlayerPrefs.GetFloat (_localObject._gunName + "fuplevel", 0) ) >= 4 ? false : true ;
-				_riflePurchase._demageRateUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "duplevel", 0) >= 4 ? false : true ;
-				_riflePurchase._clipUpdateButton.interactable = PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) >= 4 ? false : true ;
-				_riflePurchase._reloadUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) >= 4 ? false : true ;
+				_riflePurchase._fireRateUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "fuplevel", 0) < 4;
+				_riflePurchase._demageRateUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "duplevel", 0) < 4;
+				_riflePurchase._clipUpdateButton.interactable = PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) < 4;
+				_riflePurchase._reloadUpdateButton.interactable = (int)PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) < 4;
 
-				_riflePurchase._clipSizeBar.fillAmount = (float)PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) / (float)_localObject._totalUpdates;
-				_riflePurchase._demageRateBar.fillAmount = (float)PlayerPrefs.GetFloat (_localObject._gunName + "duplevel", 0) / (float)_localObject._totalUpdates;
-				_riflePurchase._fireRateBar.fillAmount = (float)PlayerPrefs.GetFloat (_localObject._gunName + "fuplevel", 0) / (float)_localObject._totalUpdates;
-				_riflePurchase._reloadTimeBar.fillAmount = (float)PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) / (float)_localObject._totalUpdates;
+				_riflePurchase._clipSizeBar.fillAmount = (float)PlayerPrefs.GetInt (_localObject._gunName + "cuplevel", 0) / _localObject._totalUpdates;
+				_riflePurchase._demageRateBar.fillAmount = PlayerPrefs.GetFloat (_localObject._gunName + "duplevel", 0) / _localObject._totalUpdates;
+				_riflePurchase._fireRateBar.fillAmount = PlayerPrefs.GetFloat (_localObject._gunName + "fuplevel", 0) / _localObject._totalUpdates;
+				_riflePurchase._reloadTimeBar.fillAmount = PlayerPrefs.GetFloat (_localObject._gunName + "ruplevel", 0) / _localObject._totalUpdates;
 				processRifleParameters ();
 			}
 		}
@@ -543,7 +543,7 @@ public class MainMenuManager : MonoBehaviour {
 
 	public void gunClipSizeUpdateEvent(){
 
-		int _purchasePrice = _currentSelectedGun._clipSizeUpgradeCost * (int)(PlayerPrefs.GetInt (_currentSelectedGun._gunName + "cuplevel", 0) + 1);
+		int _purchasePrice = _currentSelectedGun._clipSizeUpgradeCost * (PlayerPrefs.GetInt (_currentSelectedGun._gunName + "cuplevel", 0) + 1);
 
 		if (PlayerPrefs.GetInt ("Cash", 0) >= _purchasePrice) {
 			PlayerPrefs.SetInt (_currentSelectedGun._gunName + "cuplevel", PlayerPrefs.GetInt (_currentSelectedGun._gunName + "cuplevel", 0) + 1);
@@ -593,7 +593,7 @@ public class MainMenuManager : MonoBehaviour {
 
 	public void rifleClipSizeUpdateEvent(){
 
-		int _purchasePrice = _currentlySelectedRifle._clipSizeUpgradeCost * (int)(PlayerPrefs.GetInt (_currentlySelectedRifle._gunName + "cuplevel", 0) + 1);
+		int _purchasePrice = _currentlySelectedRifle._clipSizeUpgradeCost * (PlayerPrefs.GetInt (_currentlySelectedRifle._gunName + "cuplevel", 0) + 1);
 
 		if (PlayerPrefs.GetInt ("Cash", 0) >= _purchasePrice) {
 			PlayerPrefs.SetInt (_currentlySelectedRifle._gunName + "cuplevel", PlayerPrefs.GetInt (_currentlySelectedRifle._gunName + "cuplevel", 0) + 1);

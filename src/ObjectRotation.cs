@@ -32,9 +32,7 @@ public class ObjectRotation: MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
 			_dragMultiplier = 0.0f;
 		
 			// X is held at -90 so the model keeps its upright pose while only Y turns.
-			Quaternion _temp = Quaternion.Euler(-90.0f , _yRotation , 0.0f);
-			
-			_rotationTargert.rotation = _temp;
+			_rotationTargert.rotation = Quaternion.Euler(-90.0f , _yRotation , 0.0f);
 		
 		}else
 		{

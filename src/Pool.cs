@@ -115,7 +115,7 @@ public class Pool : MonoBehaviour
 
         for (int i = 0; i < _unitsToInstantiate; i++)
         {
-            GameObject _localObject = (GameObject)Instantiate(_prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject _localObject = (GameObject)Instantiate(_prefab, Vector3.zero, Quaternion.identity);
 
             _instance[i] = _localObject.GetComponent<Bullet>();
 
@@ -134,7 +134,7 @@ public class Pool : MonoBehaviour
 
         for (int i = 0; i < _unitsToInstantiate; i++)
         {
-            GameObject _localObject = (GameObject)Instantiate(_prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject _localObject = (GameObject)Instantiate(_prefab, Vector3.zero, Quaternion.identity);
 
             _instance[i] = _localObject.GetComponent<FX_Impact>();
 
