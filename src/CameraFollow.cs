@@ -50,10 +50,10 @@ public class CameraFollow: MonoBehaviour
     {
         // Sorts by the dictionary value and takes the smallest, so ties fall to whichever entry
         // sorts first.
-        var _filterTargetDictonary = TargetingManager._filteredTargets.OrderBy(x => x.Value);
+        var _sortedTargets = TargetingManager._filteredTargets.OrderBy(x => x.Value);
 
         // Aims at child index 6 of the target; each target needs at least seven children.
-        var _direction = _filterTargetDictonary.ElementAt(0).Key.transform.GetChild(6).transform.position - _mainCamera.transform.position;
+        var _direction = _sortedTargets.ElementAt(0).Key.transform.GetChild(6).transform.position - _mainCamera.transform.position;
 
         Quaternion _rotation = Quaternion.LookRotation(_direction);
 

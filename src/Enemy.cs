@@ -268,7 +268,7 @@ public class Enemy : MonoBehaviour {
 	{
 		// Only a clear line to the player starts the shoot animation; otherwise it checks again
 		// after _shootingInterval.
-		if(_playerVisibilityFilter())
+		if(playerVisibilityFilter())
 		{
 			_localAnimator.SetTrigger(Hashes._shootHash);
 		}
@@ -307,7 +307,7 @@ public class Enemy : MonoBehaviour {
 		}
 	}
 
-	bool _playerVisibilityFilter()
+	bool playerVisibilityFilter()
 	{
 		RaycastHit _hitData;
 		// Matches by object name, so the first thing hit must be named exactly "Player".
